@@ -53,7 +53,7 @@ namespace PlayerScaledTime
             calendar.CalendarSpeedMul = newSpeed;
             Mod.Logger.Notification(
                 "[PlayerScaledTime] Calendar speed updated.\n" +
-                $"- Triggered by player: {byPlayer.PlayerName} (event: {(byPlayer.ConnectionState is Vintagestory.API.Server.EnumClientState.Playing ? "join" : "disconnect")})\n" +
+                $"- Triggered by player: {byPlayer.PlayerName} (event: {(byPlayer.ConnectionState == EnumClientState.Playing ? "join" : "disconnect")})\n" +
                 $"- Online players: {numPlayers}\n" +
                 $"- Desired players for {Config.MaxSpeed} speed: {Config.NumDesiredPlayers}\n" +
                 $"- Old speed: {oldSpeed:0.###}x\n" +
